@@ -5,9 +5,9 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime.Tactical;
 
 /// <summary>
-/// Adds nothing to EnemyAction.
+/// Casts the unit's Skill1 (ControlEnemy only) at task start.
 /// </summary>
 public class EMSkill1 : EnemyAction
 {
-   
+    public override void OnStart() { (CurUnit as ControlEnemy)?.Skill1(); }
 }

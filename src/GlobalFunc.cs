@@ -80,7 +80,7 @@ public class GlobalFunc : MonoBehaviour
 		if (FileAccess.Exists("Player", false))
 		{
 			QuickSaveReader.Create("Player").Read<PlayerData>("Info", r => { CurPlayer = r; });
-			if (CurPlayer == null || CurPlayer.DataVer != Version)
+			if (CurPlayer == null || CurPlayer.DataVer != ToolExtender.Version)
 			{
 				// A save from another data version is deleted rather than migrated, so progress in
 				// it is lost.
@@ -145,7 +145,7 @@ public class GlobalFunc : MonoBehaviour
 		{
 			_Heros[j].SetLevel(10);
 		}
-		return new PlayerData(Version,3000, _Heros, _Inventory, _Maps, 0, false, _Equips);
+		return new PlayerData(ToolExtender.Version,3000, _Heros, _Inventory, _Maps, 0, false, _Equips);
 
     }
     #region ContainsData

@@ -22,7 +22,9 @@ public static class ToolExtender
         Factory,
         WormHole,
         InfinityHole,
-        XiLuoTour
+        XiLuoTour,
+        TutorialStage,
+        Stage1Stage
     }
     public enum LayerIndex
     {
@@ -165,7 +167,7 @@ public static class ToolExtender
     /// <param name="tar"></param>
     /// <param name="text"></param>
     /// <param name="c"></param>
-    public static void AddFloatText(CtrlUnit tar, string text, Color c, Vector3 offset)
+    public static void AddFloatText(this CtrlUnit tar, string text, Color c, Vector3 offset)
     {
         GameObject _UI = PoolManager.PoolsArray["_Particles"].BirthGameObject("CriStrike",
             tar.transform.position,
@@ -255,7 +257,7 @@ public static class ToolExtender
 
     #endregion
     #region add color extender
-    public static Color32 RarityToColor(Rarity rar)
+    public static Color32 RarityToColor(this Rarity rar)
     {
         switch (rar)
         {
@@ -271,7 +273,7 @@ public static class ToolExtender
     }
     #endregion
     #region pop random gift
-    public static void PopOutRandomGift(CtrlUnit owner,Vector3 pos)
+    public static void PopOutRandomGift(this CtrlUnit owner,Vector3 pos)
     {
         // noPick is true so the delayed pick-up in BirthRandomGift never fires; the gift becomes
         // pickable only once the toss ends.
@@ -327,7 +329,7 @@ public static class ToolExtender
     }
     #endregion
 
-    public static void StunWarcry(CtrlUnit shooter)
+    public static void StunWarcry(this CtrlUnit shooter)
     {
         var _particle = PoolManager.PoolsArray["_Particles"].BirthGameObject("Warcry", shooter.transform.position, Quaternion.identity);
         // Parented so the effect follows the shooter.
@@ -362,7 +364,7 @@ public static class ToolExtender
     /// </summary>
     /// <param name="ht"></param>
     /// <returns></returns>
-    public static float GetRecInt(CtrlUnit.HeroType ht)
+    public static float GetRecInt(this CtrlUnit.HeroType ht)
     {
         switch (ht)
         {
@@ -390,7 +392,7 @@ public static class ToolExtender
     /// Deep copy made by an XML round trip. Only members XmlSerializer handles are copied, and T
     /// needs a public parameterless constructor.
     /// </summary>
-    public static T Clone<T>(T RealObject)
+    public static T Clone<T>(this T RealObject)
     {
         using (System.IO.Stream ms = new System.IO.MemoryStream())
         {

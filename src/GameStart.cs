@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public class GameStart : MonoBehaviour { void Start() { GlobalFunc.Instance.InitGame(); } }
