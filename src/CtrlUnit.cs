@@ -63,6 +63,9 @@ public class CtrlUnit : MonoBehaviour
 
     public virtual void OnEnable()
     {
+        // Dummies don't assign rb in their Awake; their tree still jumps them.
+        if (!rb)
+            rb = GetComponent<Rigidbody2D>();
         // Buffs go off while still dead, so a failed XiLuo's stun drops no gift.
         while (_CurBuffs.Count > 0)
             _CurBuffs[0].DisableBuff();
@@ -147,7 +150,6 @@ public class CtrlUnit : MonoBehaviour
         transform.position = pos;
         HP = MaxHP;
         IsAttacking = IsStun = IsLouTou = Invisble = SEnhanced = IsXiLuo = IsInvincible = IsSpecial = IsJumping = false;
-        // Dummies keep no body reference.
         if (rb)
             rb.velocity = Vector2.zero;
     }
