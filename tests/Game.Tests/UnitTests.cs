@@ -1,0 +1,38 @@
+using UnityEngine;
+using Xunit;
+using static ToolExtender;
+
+public class UnitTests
+{
+    [Fact]
+    public void KillingTheLastEnemyEndsTheMatchThroughEndGame()
+    {
+        var gm = World.Battle<CtrlGameManager>("MOBA", MapName.WormHole, HeroName.LengZi, HeroName.PangGe);
+        var enemy = Assert.Single(gm.Enemies);
+        enemy.GetDamage(enemy.MaxHP / 2);
+        Assert.Equal(enemy.MaxHP / 2, enemy.HP, 3);
+        enemy.GetDamage(enemy.MaxHP, 2);
+        Assert.True(enemy.IsDead);
+        Assert.Equal(0, enemy.HP);
+        Assert.True(gm.IsEndGame);
+        Engine.Run(3.1f);
+        Assert.True(gm.EndUI.gameObject.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(gm.EndUI._ResumeBtn.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ABuffGoesOffAtItsTimeLeavingTheStatsAsTheyWere()
+    {
+        var gm = World.Battle<CtrlGameManager>("MOBA", MapName.WormHole, HeroName.LengZi, HeroName.PangGe);
+        var hero = gm.Heros[0];
+        float speed = hero.Speed, str = hero.CurHeroData.Strength;
+        hero.AddBuff(ControlBuff.BuffType.LouTou, 1, -1);
+        hero.AddBuff(ControlBuff.BuffType.BaoFu, 1, -1);
+        Assert.Equal((true, speed - 2, str + 50), (hero.IsLouTou, hero.Speed, hero.CurHeroData.Strength));
+        Engine.Run(1.1f);
+        Assert.Equal((false, speed), (hero.IsLouTou, hero.Speed));
+        Assert.Equal(str, hero.CurHeroData.Strength, 3);
+        Assert.Empty(hero._CurBuffs);
+    }
+}
