@@ -196,7 +196,9 @@ public static class Scenes
 
     static void Forge()
     {
-        Camera();
+        var cam = Obj("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
         var ui = Canvas();
         var page = Add<ForgePage>("Forge", ui);
         page.Inventory = Add<EquipInventory>("Inventory", ui);
