@@ -99,7 +99,7 @@ namespace UnityEngine
         {
             if (_types.TryGetValue(name, out var t)) return t;
             t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
-                .Where(x => x.Name == name || x.FullName == name).OrderBy(x => x.Namespace == null ? 0 : typeof(Object).IsAssignableFrom(x) ? 1 : 2).FirstOrDefault();
+                .Where(x => x.Name == name || x.FullName == name).OrderBy(x => x.Namespace == null ? 0 : x.Assembly == typeof(Object).Assembly ? 1 : 2).FirstOrDefault();
             return _types[name] = t ?? throw new ArgumentException("Unknown type " + name);
         }
 
