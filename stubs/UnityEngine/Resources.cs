@@ -98,7 +98,8 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             if (_types.TryGetValue(name, out var t)) return t;
-            t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+            // only the engine's and the project's own types, as in Unity (a test host loads others of the same name)
+            t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a == typeof(Prefab).Assembly || a.GetReferencedAssemblies().Any(r => r.FullName == typeof(Prefab).Assembly.FullName)).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
                 .Where(x => x.Name == name || x.FullName == name).OrderBy(x => x.Namespace == null ? 0 : 1).FirstOrDefault();
             return _types[name] = t ?? throw new ArgumentException("Unknown type " + name);
         }
