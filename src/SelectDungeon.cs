@@ -40,7 +40,7 @@ public class SelectDungeon : MonoBehaviour
             OnContinue();
             // Cards are built only once per visit to the card view; OnBack destroys them, so the
             // next quest rebuilds them for its own map rules.
-            if (_CViews.Count < 1)
+            if (_CViews.Count < 1 && _CardView.activeSelf)
             {
                 StartCoroutine(InitCards());
             }
