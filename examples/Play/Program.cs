@@ -23,6 +23,7 @@ static class Program
             else files.Add(args[i]);
         }
         Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, m) => loads++;
         Engine.LoadScene("StartScene");
         Engine.Step();
         var input = files.Count > 0 ? new StreamReader(files[0]) : Console.In;
@@ -48,8 +49,8 @@ static class Program
                 Engine.Step(2);
                 break;
             case "wait": Engine.Run(float.Parse(arg(1))); break;
-            case "click": Handler<IPointerClickHandler>(arg(1)).OnPointerClick(new PointerEventData()); Engine.Step(); break;
-            case "press": Handler<IPointerDownHandler>(arg(1)).OnPointerDown(new PointerEventData()); Engine.Step(); break;
+            case "click": Handler<IPointerClickHandler>(arg(1)).OnPointerClick(new PointerEventData()); Step(); break;
+            case "press": Handler<IPointerDownHandler>(arg(1)).OnPointerDown(new PointerEventData()); Step(); break;
             case "toggle": Get<Toggle>(arg(1)).isOn = arg(2) == "on"; Engine.Step(); break;
             case "slide": Get<Slider>(arg(1)).value = float.Parse(arg(2)); Engine.Step(); break;
             case "joy": Engine.JoystickX = Mathf.Clamp(float.Parse(arg(1)), -1, 1); break;
@@ -74,6 +75,10 @@ static class Program
             default: throw new ArgumentException("unknown command; " + Usage);
         }
     }
+
+    static int loads;
+    /// <summary>One frame; a scene loaded in it also runs its first frame (its Start), as only then is it on screen.</summary>
+    static void Step() { int n = loads; Engine.Step(); if (loads != n) Engine.Step(); }
 
     const string Usage = "commands: load SCENE | wait SECONDS | click OBJECT | press OBJECT | toggle OBJECT on|off | slide OBJECT VALUE"
         + " | joy X | fire | drag FROM TO | focus on|off | permission allow|deny | chat NAME TEXT | coin N | show | quit";
@@ -113,6 +118,8 @@ static class Program
             var text = g.GetComponent<TMP_Text>()?.text ?? g.GetComponent<Text>()?.text;
             if (!string.IsNullOrEmpty(text)) Console.WriteLine($"  text {g.name}: {text}");
         }
+        foreach (var cv in live.Select(g => g.GetComponent<CardView>()).Where(c => c != null)) Console.WriteLine($"  card {cv.NameText.text} {cv.CurStatus}");
+        if (GlobalFunc.Instance.Player is HeroData hd) Console.WriteLine($"  team {GlobalFunc.Instance.CurMapName} {(GlobalFunc.Instance.IsDayTime ? "day" : "night")}: player {hd.HeroID}, allies {string.Join(" ", GlobalFunc.Instance.Allies.Select(h => h.HeroID))}, enemies {string.Join(" ", GlobalFunc.Instance.Enemies.Select(h => $"{h.HeroID} Lv{h.Level}"))}");
         var buttons = live.Select(g => g.GetComponent<Button>()).Where(b => b != null)
             .Select(b => b.name + (b.interactable ? "" : " (off)") + (b.GetComponent<Image>().fillAmount < 1 ? $" fill {b.GetComponent<Image>().fillAmount:0.00}" : ""));
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
