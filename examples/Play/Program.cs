@@ -116,6 +116,8 @@ static class Program
         var buttons = live.Select(g => g.GetComponent<Button>()).Where(b => b != null)
             .Select(b => b.name + (b.interactable ? "" : " (off)") + (b.GetComponent<Image>().fillAmount < 1 ? $" fill {b.GetComponent<Image>().fillAmount:0.00}" : ""));
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
+        if (CtrlGameManager.Instance is CtrlXiLuoBattleManager) Console.WriteLine($"  {live.FirstOrDefault(g => g.name.StartsWith("ENV"))?.name}, shooters at {string.Join(" ", live.Where(g => g.GetComponent<ControlShooter>()).Select(g => g.transform.position.x.ToString("0.0")))}, marker x {UI0Page.Instance.Rou.localPosition.x:0}, XLIntense "
+            + string.Join(" ", live.Select(g => g.GetComponent<ControlEnemy>()).Where(e => e?.Tree != null).Select(e => $"{e.name}[{e.tag}] {e.Tree.GetVariable("XLIntense")?.GetValue()}")));
         if (GameManager.Instance) Console.WriteLine($"  snail y {GameManager.Instance.螺蛳.transform.localPosition.y:0.00}");
         if (Engine.Sounds.Count > 0) Console.WriteLine("  sounds: " + string.Join(", ", Engine.Sounds.Select(s => s.Replace("Sounds/", ""))));
         Engine.Sounds.Clear();

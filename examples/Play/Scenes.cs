@@ -170,7 +170,7 @@ public static class Scenes
         Arena(gm);
         Set(gm, "_HeroCText", Label("HeroCount", ui, "0"));
         Set(gm, "_EnemyCText", Label("EnemyCount", ui, "0"));
-        Set(gm, "TimeText", Label("Timer", ui));
+        Set(gm, "TimeText", Label("Timer", ui, "01:30"));
         var intents = Obj("Intents", gm.EndUI.transform).transform;
         gm.EndUI._IntContent = intents;
         Set(gm, "_IntentContent", intents);
