@@ -65,6 +65,9 @@ public static class Scenes
     static T Battle<T>(Transform ui) where T : CtrlGameManager
     {
         Camera();
+        var layer = Add<ControlParallax>("Parallax");
+        layer.parallax_value = 0.5f;
+        Add<SpriteRenderer>("Layer", layer.transform).size = new Vector2(2, 10);
         Obj("PoolManager").AddComponent<PoolManager>();
         foreach (var p in new[] { "_Items", "_Buffs", "_Particles", "_Merchs", "_Buildings" }) Load("Prefabs/Pools/" + p);
         Add<ControlSpawn>("Spawner", null, 0, 6);
@@ -188,9 +191,9 @@ public static class Scenes
         gm.IsXMBOn = true;
         Arena(gm);
         var shop = Add<UI3Page>("Shop", ui);
-        shop.PriceText = Label("Price", shop.transform);
         shop.CoinText = Label("Coins", shop.transform);
         shop.BuyButton = Btn("Buy", shop.transform).gameObject.AddComponent<OnButtonPressed>();
+        shop.PriceText = Label("Price", shop.BuyButton.transform);
         shop.BuyButton.gameObject.SetActive(false);
     }
 
