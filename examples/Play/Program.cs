@@ -113,10 +113,13 @@ static class Program
         var items = live.Where(g => g.transform.parent != null && g.transform.parent.GetComponent<Pools>() != null && g.GetComponent<CtrlUnit>() == null)
             .GroupBy(g => g.name).Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : ""));
         if (items.Any()) Console.WriteLine("  items: " + string.Join(", ", items));
+        var pools = live.Select(g => g.GetComponent<Pools>()).Where(p => p != null).Select(p => $"{p.name} {p.transform.childCount}");
+        if (pools.Any()) Console.WriteLine("  objects held by the pools: " + string.Join(", ", pools));
         foreach (var g in live)
         {
             var text = g.GetComponent<TMP_Text>()?.text ?? g.GetComponent<Text>()?.text;
-            if (!string.IsNullOrEmpty(text)) Console.WriteLine($"  text {g.name}: {text}");
+            var fade = g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha < 1 ? $" (alpha {cg.alpha:0.00})" : "";
+            if (!string.IsNullOrEmpty(text)) Console.WriteLine($"  text {g.name}: {text}{fade}");
         }
         foreach (var cv in live.Select(g => g.GetComponent<CardView>()).Where(c => c != null)) Console.WriteLine($"  card {cv.NameText.text} {cv.CurStatus}");
         if (GlobalFunc.Instance.Player is HeroData hd) Console.WriteLine($"  team {GlobalFunc.Instance.CurMapName} {(GlobalFunc.Instance.IsDayTime ? "day" : "night")}: player {hd.HeroID}, allies {string.Join(" ", GlobalFunc.Instance.Allies.Select(h => h.HeroID))}, enemies {string.Join(" ", GlobalFunc.Instance.Enemies.Select(h => $"{h.HeroID} Lv{h.Level}"))}");
