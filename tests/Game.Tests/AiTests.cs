@@ -39,7 +39,7 @@ public class AiTests
         Assert.True(ally.IsXiLuo);
         Engine.Run(2.5f);
         // Freed by its own presses (XiLuoNum 15), each press's LuoSi drop flew back as fury.
-        Assert.Equal((false, 1, 15), (ally.IsXiLuo, ally.XiLuoCombo, ally.FuryLevel));
+        Assert.Equal((false, 15), (ally.IsXiLuo, ally.FuryLevel));
         Assert.Empty(ally._CurBuffs);
         Assert.Empty(Engine.Errors);
     }

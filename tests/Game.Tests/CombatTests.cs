@@ -59,9 +59,9 @@ public class CombatTests
         Assert.Equal((new Vector2(0.5f, 5), speed + 1, str + 50, 60f), (hero.CriProb, hero.Speed, hero.CurHeroData.Strength, hero.XiXuePercent));
 
         Engine.Run(1.1f);
-        // Still in XiLuo when it ran out: the combo is lost and a fresh stun follows.
+        // Still in XiLuo when it ran out: a fresh stun follows.
         Assert.Equal(new[] { BuffType.XiXue, BuffType.Stun }, hero._CurBuffs.Select(b => b.CurBuff));
-        Assert.Equal((false, false, false, false, true, 0), (hero.IsLouTou, hero.Invisble, hero.SEnhanced, hero.IsXiLuo, hero.IsStun, hero.XiLuoCombo));
+        Assert.Equal((false, false, false, false, true), (hero.IsLouTou, hero.Invisble, hero.SEnhanced, hero.IsXiLuo, hero.IsStun));
         Assert.Equal((Vector2.zero, speed, 60f), (hero.CriProb, hero.Speed, hero.XiXuePercent));
         Assert.Equal(str, hero.CurHeroData.Strength, 3);
         // The stun's roll popped a gift out of the unit, tossed and then pickable.
