@@ -77,6 +77,7 @@ namespace UnityEngine
             _destroyQueue.Clear();
             _pendingScene = null;
             Time.timeScale = 1;
+            Time.time = Time.unscaledTime = 0;
             Input._down.Clear();
             JoystickX = 0;
             Sounds.Clear();
