@@ -452,12 +452,15 @@ public class CtrlDGManager : CtrlGameManager
     }
 
     /// <summary>
-    /// The result page is redrawn with the clear bonus off.
+    /// As the pause menu the result page shows the run so far; at the end it keeps what CalResult wrote.
     /// </summary>
     public override void ShowEndMenu()
     {
         base.ShowEndMenu();
-        RefreshResPage();
+        if (!IsEndGame)
+        {
+            RefreshResPage();
+        }
     }
 
     #endregion
