@@ -116,6 +116,8 @@ static class Program
         var buttons = live.Select(g => g.GetComponent<Button>()).Where(b => b != null)
             .Select(b => b.name + (b.interactable ? "" : " (off)") + (b.GetComponent<Image>().fillAmount < 1 ? $" fill {b.GetComponent<Image>().fillAmount:0.00}" : ""));
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
+        if (Engine.CurrentScene == "DUNGEON" && CtrlGameManager.Instance is CtrlDGManager dg && ControlMap.Instance) Console.WriteLine($"  dungeon: NPC at {dg.CurNPC.transform.position.XY()}, camera size {Camera.main.orthographicSize:0.0}, tiles x {string.Join(" ", ((List<ControlTile>)typeof(ControlMap).GetField("_CurTiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ControlMap.Instance)).Select(t => t.transform.position.x))}"
+            + $", walls x {string.Join(" ", dg.Walls.Select(w => w.transform.position.x))}, battle {dg.IsBattle}, equips got {dg.EquipsGot.Count}, background {dg.BGs[0].color}");
         if (GameManager.Instance) Console.WriteLine($"  snail y {GameManager.Instance.螺蛳.transform.localPosition.y:0.00}");
         if (Engine.Sounds.Count > 0) Console.WriteLine("  sounds: " + string.Join(", ", Engine.Sounds.Select(s => s.Replace("Sounds/", ""))));
         Engine.Sounds.Clear();
@@ -123,7 +125,7 @@ static class Program
         {
             var s = QuickSaveReader.Create("Player").Read<PlayerData>("Info");
             Console.WriteLine($"  save v{s.DataVer}: coins {s.Coin}, record {s.InfinityRecord}, maps {string.Join(" ", s.Maps)}");
-            Console.WriteLine("    heroes " + string.Join(", ", s.Heros.Select(h => $"{h.HeroID} Lv{h.Level}" + (h.Equips.Count > 0 ? "+" + string.Join("+", h.Equips.Select(e => e.EID)) : ""))));
+            Console.WriteLine("    heroes " + string.Join(", ", s.Heros.Select(h => $"{h.HeroID} Lv{h.Level} exp {h.EXP:0}" + (h.Equips.Count > 0 ? "+" + string.Join("+", h.Equips.Select(e => e.EID)) : ""))));
             Console.WriteLine("    equips " + string.Join(", ", s.Equips.Select(e => $"{e.EID} {e.Rarity} {e.Power}")));
         }
     }
