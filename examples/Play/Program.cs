@@ -130,6 +130,8 @@ static class Program
         Console.WriteLine("  buttons: " + string.Join(", ", buttons));
         if (CtrlGameManager.Instance is CtrlXiLuoBattleManager) Console.WriteLine($"  {live.FirstOrDefault(g => g.name.StartsWith("ENV"))?.name}, shooters at {string.Join(" ", live.Where(g => g.GetComponent<ControlShooter>()).Select(g => g.transform.position.x.ToString("0.0")))}, marker x {UI0Page.Instance.Rou.localPosition.x:0}, XLIntense "
             + string.Join(" ", live.Select(g => g.GetComponent<ControlEnemy>()).Where(e => e?.Tree != null).Select(e => $"{e.name}[{e.tag}] {e.Tree.GetVariable("XLIntense")?.GetValue()}")));
+        if (Engine.CurrentScene == "DUNGEON" && CtrlGameManager.Instance is CtrlDGManager dg && ControlMap.Instance) Console.WriteLine($"  dungeon: NPC at {dg.CurNPC.transform.position.XY()}, tiles x {string.Join(" ", ((List<ControlTile>)typeof(ControlMap).GetField("_CurTiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ControlMap.Instance)).Select(t => t.transform.position.x))}"
+            + $", walls x {string.Join(" ", dg.Walls.Select(w => w.transform.position.x))}, battle {dg.IsBattle}, equips got {dg.EquipsGot.Count}, background {dg.BGs[0].color}");
         if (GameManager.Instance) Console.WriteLine($"  snail y {GameManager.Instance.螺蛳.transform.localPosition.y:0.00}");
         if (Engine.Sounds.Count > 0) Console.WriteLine("  sounds: " + string.Join(", ", Engine.Sounds.Select(s => s.Replace("Sounds/", ""))));
         Engine.Sounds.Clear();
@@ -137,7 +139,7 @@ static class Program
         {
             var s = QuickSaveReader.Create("Player").Read<PlayerData>("Info");
             Console.WriteLine($"  save v{s.DataVer}: coins {s.Coin}, record {s.InfinityRecord}, maps {string.Join(" ", s.Maps)}");
-            Console.WriteLine("    heroes " + string.Join(", ", s.Heros.Select(h => $"{h.HeroID} Lv{h.Level}" + (h.Equips.Count > 0 ? "+" + string.Join("+", h.Equips.Select(e => e.EID)) : ""))));
+            Console.WriteLine("    heroes " + string.Join(", ", s.Heros.Select(h => $"{h.HeroID} Lv{h.Level} exp {h.EXP:0}" + (h.Equips.Count > 0 ? "+" + string.Join("+", h.Equips.Select(e => e.EID)) : ""))));
             Console.WriteLine("    equips " + string.Join(", ", s.Equips.Select(e => $"{e.EID} {e.Rarity} {e.Power}")));
         }
     }
