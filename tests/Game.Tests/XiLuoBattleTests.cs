@@ -114,9 +114,10 @@ public class XiLuoBattleTests
             gm.HeroCount = heroes;
             gm.EnemyCount = enemies;
             gm.EndGame(gm.Heros[0]);
-            Engine.Run(2.6f);
+            Engine.Run(1.7f);
             Assert.Equal(winner, World.Find<TextMeshProUGUI>("Winner").text);
             Assert.Contains(Engine.AllObjects(), o => o.activeInHierarchy && o.GetComponent<TextMeshPro>()?.text == res);
+            Engine.Run(0.9f);
             Assert.True(gm.EndUI.gameObject.activeSelf);
             gm.ResumeGame();
         }
