@@ -41,7 +41,7 @@ namespace UnityEngine
         public static bool HasScene(string name) => _scenes.ContainsKey(name);
 
         /// <summary>Runs build with Awake/OnEnable held back until everything it made is wired, as a scene load does.</summary>
-        public static void Build(Action build)
+        internal static void Build(Action build)
         {
             _building++;
             try { build(); }
@@ -77,7 +77,7 @@ namespace UnityEngine
             _destroyQueue.Clear();
             _pendingScene = null;
             Time.timeScale = 1;
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Input._down.Clear();
             JoystickX = 0;
             Sounds.Clear();
@@ -106,7 +106,6 @@ namespace UnityEngine
         {
             Time._unscaledDeltaTime = FrameTime;
             Time._deltaTime = FrameTime * Time.timeScale;
-            Time.unscaledTime += FrameTime;
             Time.time += Time._deltaTime;
             Time.frameCount++;
             _fixedAccum += Time._deltaTime;

@@ -17,7 +17,7 @@ namespace DG.Tweening
         internal TweenCallback _onComplete;
         internal virtual void Begin() { }
         internal virtual void Apply(float t) { }
-        public void Kill(bool complete = false)
+        internal void Kill(bool complete = false)
         {
             if (complete && !_killed) { Apply(1); _onComplete?.Invoke(); }
             _killed = true;

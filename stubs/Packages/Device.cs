@@ -20,7 +20,6 @@ namespace UnityEngine.Android
             if (AnswerAllow) _granted.Add(permission); else _granted.Remove(permission);
             Engine.Write("device", "asked for " + permission + ": " + (AnswerAllow ? "allowed" : "denied"));
         }
-        public static void Revoke(string permission) => _granted.Remove(permission);
     }
 }
 

@@ -30,8 +30,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Prefab.Instantiate(original, parent, false, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Prefab.Instantiate(original, null, true, t => { t.position = position; t.rotation = rotation; });
-        public static T FindObjectOfType<T>() where T : Object
-            => Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
         public override string ToString() => name;
     }
 
@@ -73,7 +71,6 @@ namespace UnityEngine
             return default;
         }
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
-        public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !activeInHierarchy) return default;
@@ -130,7 +127,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => _go.CompareTag(t);
         public T GetComponent<T>() => _go.GetComponent<T>();
         public Component GetComponent(Type type) => _go.GetComponent(type);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
         public void SendMessage(string methodName, object value = null) => _go.SendMessage(methodName, value);
@@ -151,14 +147,12 @@ namespace UnityEngine
     {
         internal bool _awoken, _started, _onEnabled;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine c) { if (c != null) c._done = true; }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type t)
         {
             var so = (ScriptableObject)Activator.CreateInstance(t, true);
@@ -167,7 +161,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> _children = new List<Transform>();
         Transform _parent;
@@ -176,10 +170,8 @@ namespace UnityEngine
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value.Valid; }
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int i) => _children[i];
-        public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -212,7 +204,6 @@ namespace UnityEngine
             get => rotation * Vector3.right;
             set => rotation = Quaternion.Euler(0, 0, Mathf.Atan2(value.y, value.x) * Mathf.Rad2Deg);
         }
-        public Vector3 up => rotation * Vector3.up;
 
         public void Translate(Vector3 v) => position += rotation * v;
 
@@ -236,7 +227,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => MoveSibling(0);
         public void SetAsLastSibling() => MoveSibling(int.MaxValue);
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
         void MoveSibling(int i)
         {
             if (_parent == null) return;

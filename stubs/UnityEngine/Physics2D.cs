@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         internal Vector2? _moveTo;
-        public Vector2 position => transform.position;
         public void MovePosition(Vector2 p) => _moveTo = p;
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
             => velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
@@ -48,9 +47,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D

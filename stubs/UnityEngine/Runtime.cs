@@ -30,7 +30,6 @@ namespace UnityEngine
         public static float deltaTime => _inFixed ? fixedDeltaTime : _deltaTime;
         public static float unscaledDeltaTime => _unscaledDeltaTime;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -46,9 +45,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Write("log", message);
-        public static void LogWarning(object message) => Engine.Write("warning", message);
-        public static void LogError(object message) => Engine.Write("error", message);
-        public static void LogException(Exception e) => Engine.Write("error", e);
     }
 
     public static class Application

@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-        public static Scene GetActiveScene() => new Scene { name = Engine.CurrentScene };
         internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
     }
 }
