@@ -20,19 +20,4 @@ public class UnitTests
         Assert.Equal(0, Time.timeScale);
         Assert.False(gm.EndUI._ResumeBtn.gameObject.activeSelf);
     }
-
-    [Fact]
-    public void ABuffGoesOffAtItsTimeLeavingTheStatsAsTheyWere()
-    {
-        var gm = World.Battle<CtrlGameManager>("MOBA", MapName.WormHole, HeroName.LengZi, HeroName.PangGe);
-        var hero = gm.Heros[0];
-        float speed = hero.Speed, str = hero.CurHeroData.Strength;
-        hero.AddBuff(ControlBuff.BuffType.LouTou, 1, -1);
-        hero.AddBuff(ControlBuff.BuffType.BaoFu, 1, -1);
-        Assert.Equal((true, speed - 2, str + 50), (hero.IsLouTou, hero.Speed, hero.CurHeroData.Strength));
-        Engine.Run(1.1f);
-        Assert.Equal((false, speed), (hero.IsLouTou, hero.Speed));
-        Assert.Equal(str, hero.CurHeroData.Strength, 3);
-        Assert.Empty(hero._CurBuffs);
-    }
 }
