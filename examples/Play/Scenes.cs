@@ -53,18 +53,18 @@ public static class Scenes
     static void Set(object o, string field, object value)
         => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
     static Transform Canvas() => Add<Canvas>("Canvas").transform;
-    static void Camera()
+    static GameObject Camera()
     {
-        var cam = Obj("Main Camera", null, 0, 1);
+        var cam = Obj("Main Camera");
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 1, -10);
         cam.AddComponent<Camera>().orthographicSize = 6;
-        cam.AddComponent<ControlCamera>();
+        return cam;
     }
     /// <summary>What every battle scene holds: camera, pools, gift spawner, the hero's controls and HUD.</summary>
     static T Battle<T>(Transform ui) where T : CtrlGameManager
     {
-        Camera();
+        Camera().AddComponent<ControlCamera>();
         var layer = Add<ControlParallax>("Parallax");
         layer.parallax_value = 0.5f;
         Add<SpriteRenderer>("Layer", layer.transform).size = new Vector2(2, 10);
@@ -199,9 +199,7 @@ public static class Scenes
 
     static void Forge()
     {
-        var cam = Obj("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
+        Camera();
         var ui = Canvas();
         var page = Add<ForgePage>("Forge", ui);
         page.Inventory = Add<EquipInventory>("Inventory", ui);
