@@ -150,8 +150,7 @@ public class CtrlUnit : MonoBehaviour
         transform.position = pos;
         HP = MaxHP;
         IsAttacking = IsStun = IsLouTou = Invisble = SEnhanced = IsXiLuo = IsInvincible = IsSpecial = IsJumping = false;
-        if (rb)
-            rb.velocity = Vector2.zero;
+        rb.velocity = Vector2.zero;
     }
 
     internal virtual void GetDamage(float damage, float criFactor = 1)
