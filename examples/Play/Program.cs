@@ -49,14 +49,14 @@ static class Program
                 Engine.Step(2);
                 break;
             case "wait": Engine.Run(float.Parse(arg(1))); break;
-            case "click": Handler<IPointerClickHandler>(arg(1)).OnPointerClick(new PointerEventData()); Step(); break;
-            case "press": Handler<IPointerDownHandler>(arg(1)).OnPointerDown(new PointerEventData()); Step(); break;
+            case "click": Get<IPointerClickHandler>(arg(1)).OnPointerClick(new PointerEventData()); Step(); break;
+            case "press": Get<IPointerDownHandler>(arg(1)).OnPointerDown(new PointerEventData()); Step(); break;
             case "toggle": Get<Toggle>(arg(1)).isOn = arg(2) == "on"; Engine.Step(); break;
             case "slide": Get<Slider>(arg(1)).value = float.Parse(arg(2)); Engine.Step(); break;
             case "joy": Engine.JoystickX = Mathf.Clamp(float.Parse(arg(1)), -1, 1); break;
             case "fire": Engine.Press("Fire1"); Engine.Step(); break;
             case "drag":
-                var from = Handler<IBeginDragHandler>(arg(1));
+                var from = Get<IBeginDragHandler>(arg(1));
                 var data = new PointerEventData { pointerCurrentRaycast = new RaycastResult { gameObject = Find(arg(2)) } };
                 from.OnBeginDrag(data);
                 ((IDragHandler)from).OnDrag(data);
@@ -95,7 +95,6 @@ static class Program
         return k < hits.Count ? hits[k] : throw new ArgumentException("no object " + spec);
     }
     static T Get<T>(string spec) => Find(spec).GetComponentInParent<T>() ?? throw new ArgumentException(spec + " has no " + typeof(T).Name);
-    static T Handler<T>(string spec) => Get<T>(spec);
 
     static void Show()
     {
