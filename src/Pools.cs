@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Object pool registered under its GameObject name. Objects are found by their prefab's name and
+/// Object pool registered under its GameObject name. Objects are named and found by their prefab's name and
 /// parked inactive under the pool when recovered.
 /// </summary>
 public class Pools : MonoBehaviour
@@ -25,6 +25,7 @@ public class Pools : MonoBehaviour
         {
             _Objects.Add(pto = new PoolTimeObject { instance = Instantiate(Prefabs.Find(p => p.name == name), pos, rot) });
             pto.instance.transform.SetParent(transform);
+            pto.instance.name = name;
         }
         else
         {
