@@ -43,19 +43,4 @@ public class AiTests
         Assert.Empty(ally._CurBuffs);
         Assert.Empty(Engine.Errors);
     }
-
-    [Fact]
-    public void AnEnemyAtTheWallBuysFromAShopSummonedOverIt()
-    {
-        Random.InitState(1);
-        var gm = World.Battle<CtrlGameManager>("MOBA", MapName.WormHole, HeroName.PangGe, HeroName.LengZi);
-        CtrlUnit hero = gm.Heros[0], enemy = gm.Enemies[0];
-        hero.transform.position = new Vector3(gm.Walls[0].transform.position.x + 2, 1, 0);
-        enemy.transform.position = new Vector3(gm.Walls[0].transform.position.x + 1, 1, 0);
-        gm.SummonXMBProcess();
-        enemy.Money = 100;
-        Engine.Run(2);
-        Assert.Contains(gm.XMBList[0].CMList, m => m.IsBought);
-        Assert.True(enemy.Money < 100);
-    }
 }

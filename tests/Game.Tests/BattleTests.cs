@@ -41,6 +41,12 @@ public class BattleTests
         Assert.Equal((100 - merch.Price, true, false), (hero.Money, merch.IsBought, UI3Page.Instance.BuyButton.gameObject.activeSelf));
         Assert.Equal(ItemFunc.SnackType.SuperXuRi, merch.CurSnackType);
         Assert.Equal(100, hero.XiXuePercent);
+        var next = gm.XMBList[0].CMList[1];
+        Engine.JoystickX = 1;
+        for (int i = 0; i < 300 && hero.transform.position.x < next.transform.position.x; i++) Engine.Step();
+        Engine.JoystickX = 0;
+        Engine.Step(2);
+        Assert.Equal((true, next.Price + ""), (UI3Page.Instance.BuyButton.gameObject.activeSelf, UI3Page.Instance.PriceText.text));
 
         Click("Pause");
         Assert.Equal((0f, true, true), (Time.timeScale, gm.EndUI.gameObject.activeSelf, gm.EndUI._ResumeBtn.gameObject.activeSelf));
