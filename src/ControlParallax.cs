@@ -40,6 +40,6 @@ public class ControlParallax : MonoBehaviour
 		}
 		vector.y = startposition.y;
 		vector.z = startposition.z;
-		base.transform.position = startposition + vector;
+		base.transform.position = new Vector3(startposition.x + vector.x, vector.y, vector.z);
 	}
 }

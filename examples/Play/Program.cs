@@ -110,7 +110,7 @@ static class Program
                 + $" at ({p.x:0.0},{p.y:0.0}) facing {(u.transform.right.x < 0 ? "left" : "right")} {string.Join(" ", states)}{(buffs == "" ? "" : " buffs " + buffs)}");
         }
         if (Camera.main) Console.WriteLine($"  camera at ({Camera.main.transform.position.x:0.0},{Camera.main.transform.position.y:0.0}) size {Camera.main.orthographicSize:0.00}"
-            + string.Concat(live.Select(g => g.GetComponent<ControlParallax>()).Where(c => c != null).Select(c => $", {c.name} at x {c.transform.position.x:0.0}")));
+            + string.Concat(live.Select(g => g.GetComponent<ControlParallax>()).Where(c => c != null).Select(c => $", {c.name} at ({c.transform.position.x:0.0},{c.transform.position.y:0.0})")));
         var items = live.Where(g => g.transform.parent != null && g.transform.parent.GetComponent<Pools>() != null && g.GetComponent<CtrlUnit>() == null)
             .GroupBy(g => g.name).Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : ""));
         if (items.Any()) Console.WriteLine("  items: " + string.Join(", ", items));

@@ -65,7 +65,7 @@ public static class Scenes
     static T Battle<T>(Transform ui) where T : CtrlGameManager
     {
         Camera().AddComponent<ControlCamera>();
-        var layer = Add<ControlParallax>("Parallax");
+        var layer = Add<ControlParallax>("Parallax", null, 0, 4);
         layer.parallax_value = 0.5f;
         Add<SpriteRenderer>("Layer", layer.transform).size = new Vector2(2, 10);
         Obj("PoolManager").AddComponent<PoolManager>();

@@ -98,9 +98,10 @@ public class BattleTests
 
         hero.transform.position = new Vector3(11, 1, 0);
         Engine.Run(4);
-        var layer = GameObject.Find("Parallax").transform.position.x;
+        var layer = GameObject.Find("Parallax").transform.position;
         cam = Camera.main.transform.position;
-        Assert.Equal(cam.x * 0.5f + 4, layer, 1);
+        Assert.Equal(cam.x * 0.5f + 4, layer.x, 1);
+        Assert.Equal((4f, 0f), (layer.y, layer.z));
         Assert.Empty(Engine.Errors);
     }
 
