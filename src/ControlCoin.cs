@@ -17,9 +17,6 @@ public class ControlCoin : MonoBehaviour
         this.price = UnityEngine.Random.Range(5, 15);
         this.v = new Vector2(UnityEngine.Random.Range(-15f, 15f), 0);
         this.IsAct = false;
-    }
-    void Start()
-    {
         this.rb.AddForce(v, ForceMode2D.Impulse);
     }
     private void OnTriggerStay2D(Collider2D collision)

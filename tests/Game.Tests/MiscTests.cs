@@ -87,9 +87,12 @@ public class MiscTests
         Assert.False(coin.activeSelf);
         Assert.InRange(hero.Money - money, 5, 14);
         money = hero.Money;
+        float vx = coin.GetComponent<Rigidbody2D>().velocity.x;
         Assert.Same(coin, items.BirthGameObject("Coin", hero.transform.position, Quaternion.identity));
         Engine.Step();
         Assert.InRange(hero.Money - money, 5, 14);
+        // A reused coin is tossed again.
+        Assert.NotEqual(vx, coin.GetComponent<Rigidbody2D>().velocity.x);
 
         World.Load("SelectDungeon");
         Click("WormHole");
