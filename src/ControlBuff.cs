@@ -60,7 +60,8 @@ public class ControlBuff : MonoBehaviour
 
             HandleUpdateBuff();
 
-            if (Timer <= 0)
+            // HandleUpdateBuff may already have ended it this frame.
+            if (Timer <= 0 && gameObject.activeSelf)
             {
                 DisableBuff();
             }

@@ -100,6 +100,14 @@ public class XiLuoBattleTests
         enemy.AddBuff(ControlBuff.BuffType.XiLuo, 3, Quaternion.identity, Vector3.one, Vector3.zero);
         Engine.Run(1);
         Assert.Equal((false, 1, 1, 3), (enemy.IsXiLuo, enemy.XiLuoCombo, gm.EnemyCount, gm.HeroCount));
+
+        // Freed on the frame its time runs out: the success counts once.
+        var buff = hero.AddBuff(ControlBuff.BuffType.XiLuo, 3, Quaternion.identity, Vector3.one, Vector3.zero);
+        while (hero.XiLuoNum > 1) { Engine.Press("Fire1"); Engine.Step(); }
+        while (buff.Timer > Time.deltaTime) Engine.Step();
+        Engine.Press("Fire1");
+        Engine.Step();
+        Assert.Equal((false, false, 1, 4), (hero.IsXiLuo, hero.IsStun, hero.XiLuoCombo, gm.HeroCount));
     }
 
     [Fact]
