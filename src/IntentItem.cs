@@ -12,8 +12,8 @@ public class IntentItem : MonoBehaviour
         if (ce)
         {
             // Reads the enemy's behavior tree "XLIntense" variable into the slider, then writes
-            // slider changes back to it.
-            _IntSlider.value = (float)ce.Tree?.GetVariable("XLIntense").GetValue();
+            // slider changes back to it; a unit without a tree leaves the slider as it is.
+            _IntSlider.value = (float)(ce.Tree?.GetVariable("XLIntense").GetValue() ?? _IntSlider.value);
             _IntSlider.onValueChanged.RemoveAllListeners();
             _IntSlider.onValueChanged.AddListener((v) =>
             {
