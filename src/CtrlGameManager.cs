@@ -138,7 +138,10 @@ public class CtrlGameManager : MonoBehaviour
         Time.timeScale = 0f;
         EndUI.gameObject.SetActive(true);
         EndUI.transform.SetAsLastSibling();
-        EndUI._ResumeBtn.gameObject.SetActive(!IsEndGame && EndUI._ResumeBtn);
+        if (EndUI._ResumeBtn)
+        {
+            EndUI._ResumeBtn.gameObject.SetActive(!IsEndGame && EndUI._ResumeBtn);
+        }
         if (EndUI._IntContent)
         {
             EndUI._IntContent.gameObject.SetActive(!IsEndGame && EndUI._IntContent);
@@ -294,9 +297,9 @@ public class CtrlGameManager : MonoBehaviour
     public void SummonXMBProcess()
     {
         // A new one is summoned only while XMBList is empty, so this adds at most one at a time.
-        if (XMBList.Count == 0 && GetAliveEnemy())
+        if (XMBList.Count == 0 && GetAliveEnemy() is CtrlUnit alive && alive)
         {
-            Vector2 posaction = Enemies[Random.Range(0, Enemies.Count)].transform.position.XY();
+            Vector2 posaction = alive.transform.position.XY();
             Vector3 pos = GetXInsideWall(new Vector3(posaction.x, XMBTrans.position.y, 0));
             XMBList.Add(PoolManager.PoolsArray["_Buildings"].BirthGameObject("XMB", pos, Quaternion.identity).GetComponent<ControlXMB>());
         }
@@ -307,17 +310,17 @@ public class CtrlGameManager : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(Random.Range(1f, 3f));
-            if (GetAliveEnemy())
+            if (GetAliveEnemy() is CtrlUnit first && first)
             {
-                PoolManager.PoolsArray["_Items"].BirthGameObject("Coin", Enemies[Random.Range(0, Enemies.Count)].transform.position.XY() + Vector2.up * 8f + Vector2.right * Random.Range(2, 4), Quaternion.identity);
+                PoolManager.PoolsArray["_Items"].BirthGameObject("Coin", first.transform.position.XY() + Vector2.up * 8f + Vector2.right * Random.Range(2, 4), Quaternion.identity);
             }
             // The bound is drawn again on every check, so the burst length varies within the loop.
             for (int i = 0; i < Random.Range(6, 9); i++)
             {
                 yield return new WaitForSeconds(Random.Range(0f, 0.2f));
-                if (GetAliveEnemy())
+                if (GetAliveEnemy() is CtrlUnit alive && alive)
                 {
-                    PoolManager.PoolsArray["_Items"].BirthGameObject("Coin", Enemies[Random.Range(0, Enemies.Count)].transform.position.XY() + Vector2.up * 8f + Vector2.right * Random.Range(-6, 6), Quaternion.identity);
+                    PoolManager.PoolsArray["_Items"].BirthGameObject("Coin", alive.transform.position.XY() + Vector2.up * 8f + Vector2.right * Random.Range(-6, 6), Quaternion.identity);
                 }
             }
         }

@@ -22,7 +22,7 @@ public class BattleTests
     [Fact]
     public void MobaHeroCollectsACoinBuysOverTheMerchAndPausesAndRestarts()
     {
-        Random.InitState(3);
+        Random.InitState(2);
         var gm = World.Battle<CtrlGameManager>("MOBA", MapName.XiLuoTour, HeroName.LengZi, HeroName.PangGe);
         var hero = gm.Heros[0];
         Assert.Equal((gm.PlayerTrans.position.x, gm.EnemyTrans.position.x), (hero.transform.position.x, gm.Enemies[0].transform.position.x));
