@@ -294,8 +294,12 @@ public class GlobalFunc : MonoBehaviour
         List < HeroProperties > remain = new List<HeroProperties>();
         foreach (var tar in SODataBase.Instance.AllHeroList)
         {
-            // A hero counts as missing only when the loop reaches the last owned hero with no
-            // match, so an empty roster marks none as missing.
+            // A hero counts as missing when the loop reaches the last owned hero with no match,
+            // or when no hero is owned.
+            if (CurPlayer.Heros.Count == 0)
+            {
+                remain.Add(tar);
+            }
             for (int i = 0; i < CurPlayer.Heros.Count; i++)
             {
                 if (tar.HeroID == CurPlayer.Heros[i].HeroID)
