@@ -45,7 +45,7 @@ public class ControlCamera : MonoBehaviour
         }
     }
 
-    public void SetTartget(CtrlUnit cu)
+    public void SetTarget(CtrlUnit cu)
     {
         CurHero = cu;
         // A dead unit is stored but PlayerTransform is left unchanged, so the fallback search runs

@@ -9,8 +9,8 @@ public class ControlPointCard : MonoBehaviour
     public enum PointCardType { Blue, Green, Red, Gray, White }
     private PointCardType _CurCardType;
     private CtrlUnit _Shooter;
-    private bool _IsSpilt;
-    private float _SpiltTimes;
+    private bool _IsSplit;
+    private float _SplitTimes;
     private CtrlUnit _Target;
     public TextMeshPro _TextMeshPro;
     public SpriteRenderer _BGImage;
@@ -22,16 +22,16 @@ public class ControlPointCard : MonoBehaviour
     /// </summary>
     public PointCardType CurCardType { get => _CurCardType; set { _CurCardType = value; UpdateCard(); } }
     public CtrlUnit Shooter { get => _Shooter; set => _Shooter = value; }
-    public bool IsSpilt { get => _IsSpilt; set => _IsSpilt = value; }
-    public float SpiltTimes { get => _SpiltTimes; set => _SpiltTimes = value; }
+    public bool IsSplit { get => _IsSplit; set => _IsSplit = value; }
+    public float SplitTimes { get => _SplitTimes; set => _SplitTimes = value; }
     #endregion
 
     private void OnEnable()
     {
         Shooter = null;
         _Target = null;
-        IsSpilt = false;
-        SpiltTimes = 0f;
+        IsSplit = false;
+        SplitTimes = 0f;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
@@ -58,7 +58,7 @@ public class ControlPointCard : MonoBehaviour
     {
         // A non-Blue card costs 10 Special; without enough Special it is turned Gray. Split cards
         // cost nothing.
-        if (!IsSpilt && Shooter)
+        if (!IsSplit && Shooter)
         {
             if (CurCardType != PointCardType.Blue)
             {
@@ -120,16 +120,16 @@ public class ControlPointCard : MonoBehaviour
                 break;
             case PointCardType.Red:
                 _Target.GetDamage(Shooter.BaseDamage * 3, Shooter.CriFactor);
-                // A split Red card spawns a reversed copy, up to three generations (SpiltTimes 0
+                // A split Red card spawns a reversed copy, up to three generations (SplitTimes 0
                 // to 2).
-                if (IsSpilt && SpiltTimes < 3)
+                if (IsSplit && SplitTimes < 3)
                 {
                     ControlPointCard newPC = PoolManager.PoolsArray["_Items"].BirthGameObject("PointCard", transform.position, Quaternion.identity).GetComponent<ControlPointCard>();
-                    // Shooter and IsSpilt are set before CurCardType, so the copy is free and not
+                    // Shooter and IsSplit are set before CurCardType, so the copy is free and not
                     // charged Special.
                     newPC.Shooter = Shooter;
-                    newPC.IsSpilt = true;
-                    newPC.SpiltTimes = SpiltTimes + 1;
+                    newPC.IsSplit = true;
+                    newPC.SplitTimes = SplitTimes + 1;
                     newPC.CurCardType = PointCardType.Red;
                     newPC.transform.right = -transform.right;
                     newPC.GetComponent<Rigidbody2D>().AddForce(newPC.transform.right * 15, ForceMode2D.Impulse);

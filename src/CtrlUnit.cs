@@ -197,7 +197,7 @@ public class CtrlUnit : MonoBehaviour
                 // Gray is left out: it comes only from lacking Special.
                 PointCardType t = (PointCardType)Random.Range(0, 4);
                 pc.CurCardType = t == PointCardType.Gray ? PointCardType.White : t;
-                pc.IsSpilt = pc.CurCardType == PointCardType.Red;
+                pc.IsSplit = pc.CurCardType == PointCardType.Red;
                 break;
             case HeroType.PangGe:
                 Throw("Sliper").GetComponent<ControlSliper>().Shooter = this;

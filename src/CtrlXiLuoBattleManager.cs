@@ -140,7 +140,7 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
                 if (curu as ControlHero)
                 {
                     yield return new WaitForSeconds(0.5f);
-                    Camera.main.GetComponent<ControlCamera>().SetTartget(curu);
+                    Camera.main.GetComponent<ControlCamera>().SetTarget(curu);
                 }
             }
         }

@@ -7,7 +7,7 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 {
     EquipSlot _UISlot;
     EquipInventory _Inventory;
-    GameObject _DragInstence;
+    GameObject _DragInstance;
 
     Canvas _Canvas;
 
@@ -26,20 +26,20 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     public void OnBeginDrag(PointerEventData eventData)
     {
         _Inventory.ToggleSlot(_UISlot);
-        _DragInstence = ResourcesManager.GetInstance().LoadAsset("Prefabs/UI/EquipPointer", true, transform.position, Quaternion.identity, null);
-        _DragInstence.transform.GetComponent<Image>().color = _UISlot.BG.color;
-        _DragInstence.transform.Find("Icon").GetComponent<Image>().sprite = _UISlot.CurEquipSettings.Icon;
+        _DragInstance = ResourcesManager.GetInstance().LoadAsset("Prefabs/UI/EquipPointer", true, transform.position, Quaternion.identity, null);
+        _DragInstance.transform.GetComponent<Image>().color = _UISlot.BG.color;
+        _DragInstance.transform.Find("Icon").GetComponent<Image>().sprite = _UISlot.CurEquipSettings.Icon;
 
-        _DragInstence.transform.SetParent(_Inventory.ForgeCanvas.transform);
-        _DragInstence.transform.localScale = Vector3.one;
+        _DragInstance.transform.SetParent(_Inventory.ForgeCanvas.transform);
+        _DragInstance.transform.localScale = Vector3.one;
     }
     public void OnDrag(PointerEventData eventData)
     {
-        if (_DragInstence!=null)
+        if (_DragInstance!=null)
         {
             Vector3 t = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             t.z = 0;
-            _DragInstence.transform.position = t;
+            _DragInstance.transform.position = t;
         }
     }
     public void OnEndDrag(PointerEventData eventData)
@@ -70,7 +70,7 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                     // The slot and the equip are used up whatever the roll gives, and the save is
                     // written straight after.
                     _Inventory.RemoveSlot(_UISlot);
-                    Destroy(_DragInstence);
+                    Destroy(_DragInstance);
                     print(GlobalFunc.Instance.CurPlayer.Equips.Remove(_UISlot.CurEquipData));
                     GlobalFunc.Instance.SaveGameDir();
                 }
@@ -91,7 +91,7 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
             // Selling by dropping on "Process" pays rarity*10+100, e.g. rarity 2 gives 120 coins.
             GlobalFunc.Instance.CurPlayer.Coin += (int)_UISlot.CurEquipData.Rarity * 10 + 100;
             _Inventory.RemoveSlot(_UISlot);
-            Destroy(_DragInstence);
+            Destroy(_DragInstance);
             ForgePage.Instance.PopText("出售成功");
             GlobalFunc.Instance.CurPlayer.Equips.Remove(_UISlot.CurEquipData);
             GlobalFunc.Instance.SaveGameDir();
@@ -109,11 +109,11 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     void EndDragProcess()
     {
         _Inventory.ToggleSlot(_UISlot, true);
-        Destroy(_DragInstence);
+        Destroy(_DragInstance);
     }
     public void ForceEndMouseDrag()
     {
         _Inventory.ToggleSlot(_UISlot, true);
-        Destroy(_DragInstence);
+        Destroy(_DragInstance);
     }
 }

@@ -22,7 +22,7 @@ public class PoolManager : MonoBehaviour
     {
         foreach (var ps in PoolsArray)
         {
-            ps.Value.DestoryUnused();
+            ps.Value.DestroyUnused();
         }
     }
 

@@ -60,7 +60,7 @@ public class Pools : MonoBehaviour
         }
     }
 
-    public void DestoryUnused()
+    public void DestroyUnused()
     {
         foreach (PoolTimeObject p in _Objects)
         {

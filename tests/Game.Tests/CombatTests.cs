@@ -144,7 +144,7 @@ public class CombatTests
             var pc = PoolManager.PoolsArray["_Items"].BirthGameObject("PointCard", pangGe.transform.position, Quaternion.identity).GetComponent<ControlPointCard>();
             pc.Shooter = liuZi;
             pc.CurCardType = t;
-            pc.IsSpilt = t == ControlPointCard.PointCardType.Red;
+            pc.IsSplit = t == ControlPointCard.PointCardType.Red;
             Engine.Step(6);
         }
         // Blue is free and gives back 2 x damage as Special; any other colour costs 10 or turns Gray,
@@ -156,7 +156,7 @@ public class CombatTests
         // Green's SuckBlood flies back and heals the damage; Red hits for 3 x and splits three times.
         Hit(ControlPointCard.PointCardType.Green, 10);
         Hit(ControlPointCard.PointCardType.Red, 10);
-        Assert.Equal(new[] { 0f, 1, 2, 3 }, Live<ControlPointCard>().Select(c => c.SpiltTimes).OrderBy(t => t));
+        Assert.Equal(new[] { 0f, 1, 2, 3 }, Live<ControlPointCard>().Select(c => c.SplitTimes).OrderBy(t => t));
         Engine.Run(1);
         Assert.Equal((own, 0f), (liuZi.HP, liuZi.Special));
         Assert.Equal(hp - 14 * b, pangGe.HP, 3);
