@@ -9,7 +9,7 @@ public class ControlMerch : MonoBehaviour
     public int Price;
     public ItemFunc.SnackType CurSnackType;
 
-    private ControlHero cu;
+    private ControlHero _CurHero;
     private Vector3 _InitPos;
     private float _YTar;
     private bool _IsBought = false;
@@ -43,7 +43,7 @@ public class ControlMerch : MonoBehaviour
     private void OnEnable()
     {
         IsBought = false;
-        cu = null;
+        _CurHero = null;
         _InitPos = transform.position;
         transform.localScale = _OriScale;
         GetComponent<SpriteRenderer>().color = Color.clear;
@@ -66,7 +66,7 @@ public class ControlMerch : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         // 显示计数
-        if (!cu)
+        if (!_CurHero)
         {
             OnTriggerEnter2D(collision);
         }
@@ -81,7 +81,7 @@ public class ControlMerch : MonoBehaviour
         ControlHero ch = collision.gameObject.GetComponent<ControlHero>();
         if(ch)
         {
-            cu = ch;
+            _CurHero = ch;
             UI3Page.Instance?.TogglePriceTag(true, Price, ch, this);
         }
     }
@@ -89,7 +89,7 @@ public class ControlMerch : MonoBehaviour
     {
         if(collision.gameObject.GetComponent<ControlHero>())
         {
-            cu = null;
+            _CurHero = null;
             UI3Page.Instance?.TogglePriceTag(false, 0, null, null);
         }
     }
@@ -105,7 +105,7 @@ public class ControlMerch : MonoBehaviour
             _CurXMB.CheckSell();
             if (buyer as ControlHero)
             {
-                cu = null;
+                _CurHero = null;
                 UI3Page.Instance?.TogglePriceTag(false, 0, null, null);
             }
             transform.DOScale(0, 1).OnComplete(()=> {

@@ -16,9 +16,9 @@ public class CtrlDGManager : CtrlGameManager
     private List<List<HeroData>> DungeonEnemies;
     private int _CurTier;
     private bool _IsBattle;
-    private int cnum;
-    private int rexp;
-    private int rcoin;
+    private int clearedTiers;
+    private int resultExp;
+    private int resultCoin;
     private bool isRefreshing;
 
     public List<SpriteRenderer> BGs = new List<SpriteRenderer>();
@@ -124,9 +124,8 @@ public class CtrlDGManager : CtrlGameManager
         ControlCamera.Instance.Size = 3f;
         yield return new WaitForSeconds(1f);
 
-        var _cb = PoolManager.PoolsArray["_Items"];
-        var em = _cb.BirthGameObject("ChatBubble", transform.position,Quaternion.identity).GetComponent<ChatBubble>();
-        em.InitMessage(CurNPC.transform,"这会通向哪里?");
+        var bubble = PoolManager.PoolsArray["_Items"].BirthGameObject("ChatBubble", transform.position,Quaternion.identity).GetComponent<ChatBubble>();
+        bubble.InitMessage(CurNPC.transform,"这会通向哪里?");
     }
 
     private void InitDungeonEnemies()
@@ -297,11 +296,9 @@ public class CtrlDGManager : CtrlGameManager
 
         Enemies.Clear();
         
-        int _Max = 0;
-
         // Every enemy in the wave gets the richest hero's money; Max would throw on an empty Heros
         // list.
-        _Max = Heros.Max(h => h.Money);
+        int _Max = Heros.Max(h => h.Money);
 
         for (int i = 0; i < enemyarr.Length; i++)
         {
@@ -324,16 +321,16 @@ public class CtrlDGManager : CtrlGameManager
     private void RefreshResPage(bool isClear = false)
     {
 
-        // Tiers cleared are one less than tiers summoned. With _CurTier 4, cnum is 3, exp
-        // (50+15)*3 = 195 and coin (150+150)*3 = 900, doubled on a clear.
-        cnum = Mathf.Max(0,_CurTier - 1);
-        rexp = (50 + cnum * 5) * cnum;
-        rcoin = (150 + cnum * 50) * cnum;
+        // Tiers cleared are one less than tiers summoned. With _CurTier 4, clearedTiers is 3,
+        // exp (50+15)*3 = 195 and coin (150+150)*3 = 900, doubled on a clear.
+        clearedTiers = Mathf.Max(0,_CurTier - 1);
+        resultExp = (50 + clearedTiers * 5) * clearedTiers;
+        resultCoin = (150 + clearedTiers * 50) * clearedTiers;
 
-        rexp = isClear ? rexp * 2 : rexp;
-        rcoin = isClear ? rcoin * 2 : rcoin;
+        resultExp = isClear ? resultExp * 2 : resultExp;
+        resultCoin = isClear ? resultCoin * 2 : resultCoin;
 
-        _ResultPage.SetText(_CurTier, rexp, rcoin);
+        _ResultPage.SetText(_CurTier, resultExp, resultCoin);
     }
 
     /// <summary>
@@ -361,28 +358,27 @@ public class CtrlDGManager : CtrlGameManager
             }
             
             // The player joins the ally list so SaveGameResult gets everyone; InfinityHole also
-            // passes cnum, other maps -1.
+            // passes clearedTiers, other maps -1.
             GlobalFunc.Instance.Allies.Add(GlobalFunc.Instance.Player);
-            GlobalFunc.Instance.SaveGameResult(GlobalFunc.Instance.Allies,rexp,rcoin,GlobalFunc.Instance.CurMapName==ToolExtender.MapName.InfinityHole?cnum:-1);
+            GlobalFunc.Instance.SaveGameResult(GlobalFunc.Instance.Allies,resultExp,resultCoin,GlobalFunc.Instance.CurMapName==ToolExtender.MapName.InfinityHole?clearedTiers:-1);
         }
     }
     private IEnumerator ProcessGameEnd()
     {
 
-        // Despite the name, _IsLose becomes false as soon as any hero is dead, and that ends the
-        // run without the clear bonus.
-        bool _IsLose = true;
+        // The player's hero dying ends the run without the clear bonus.
+        bool _IsHeroAlive = true;
 
         for (int i = 0; i < Heros.Count; i++)
         {
-            if (Heros[i] as ControlHero&&(Heros[i] as ControlHero).IsDead)
+            if (Heros[i] as ControlHero&&Heros[i].IsDead)
             {
-                _IsLose = false;
+                _IsHeroAlive = false;
                 break;
             }
         }
 
-        if (!_IsLose)
+        if (!_IsHeroAlive)
         {
             CalResult(false);
             IsEndGame = true;

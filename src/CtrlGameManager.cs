@@ -99,22 +99,22 @@ public class CtrlGameManager : MonoBehaviour
     /// </summary>
     private IEnumerator ProcessGameEnd()
     {
-        bool judgePlayer = false, judgeEnemy = false;
+        bool heroesAlive = false, enemiesAlive = false;
         for (int i = 0; i < Heros.Count; i++)
         {
             if (!(Heros[i] as ControlDummie) && !Heros[i].IsDead)
             {
-                judgePlayer = true;
+                heroesAlive = true;
             }
         }
         for (int i = 0; i < Enemies.Count; i++)
         {
             if (!(Enemies[i] as ControlDummie) && !Enemies[i].IsDead)
             {
-                judgeEnemy = true;
+                enemiesAlive = true;
             }
         }
-        if (judgePlayer && judgeEnemy)
+        if (heroesAlive && enemiesAlive)
         {
             yield break;
         }
@@ -299,8 +299,7 @@ public class CtrlGameManager : MonoBehaviour
         // A new one is summoned only while XMBList is empty, so this adds at most one at a time.
         if (XMBList.Count == 0 && GetAliveEnemy() is CtrlUnit alive && alive)
         {
-            Vector2 posaction = alive.transform.position.XY();
-            Vector3 pos = GetXInsideWall(new Vector3(posaction.x, XMBTrans.position.y, 0));
+            Vector3 pos = GetXInsideWall(new Vector3(alive.transform.position.x, XMBTrans.position.y, 0));
             XMBList.Add(PoolManager.PoolsArray["_Buildings"].BirthGameObject("XMB", pos, Quaternion.identity).GetComponent<ControlXMB>());
         }
     }

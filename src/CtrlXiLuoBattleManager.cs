@@ -37,8 +37,8 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
         CreateCharacters();
         InitCharacters();
         PostInitProperties();
-        StartCoroutine(InitSta());
-        StartCoroutine(IniSprite());
+        StartCoroutine(InitIntents());
+        StartCoroutine(InitShooters());
     }
 
     private void Update()
@@ -60,7 +60,7 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
         }
     }
 
-    IEnumerator IniSprite()
+    IEnumerator InitShooters()
     {
         yield return new WaitForEndOfFrame();
         // Spawns at least six shooters, or two per hero when there are more than three heroes.
@@ -74,7 +74,7 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
         }
     }
 
-    IEnumerator InitSta()
+    IEnumerator InitIntents()
     {
         yield return new WaitForEndOfFrame();
         int i = 0;

@@ -36,10 +36,10 @@ public class EquipSlot : MonoBehaviour
 
         EIcon.sprite = esetting.Icon;
 
-        var iscolor = ToolExtender.RarityToColor(einfo.Rarity);
+        var bgColor = ToolExtender.RarityToColor(einfo.Rarity);
         // Sets the background alpha from the rarity color to 150.
-        iscolor.a = 150;
-        BG.color = iscolor;
+        bgColor.a = 150;
+        BG.color = bgColor;
 
         // Clears any earlier listener so that re-initialising the slot does not pop the text more
         // than once.

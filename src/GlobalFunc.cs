@@ -109,7 +109,7 @@ public class GlobalFunc : MonoBehaviour
     /// </summary>
     PlayerData InitPlayer()
     {
-        List<HeroName> _Des = new List<HeroName>
+        List<HeroName> _StarterHeroes = new List<HeroName>
         {
             HeroName.LengZi,
 			HeroName.LiuZi,
@@ -131,9 +131,9 @@ public class GlobalFunc : MonoBehaviour
         List<ToolExtender.MapName> _Maps = new List<ToolExtender.MapName>();
         for (int j = 0; j < SODataBase.Instance.AllHeroList.Count; j++)
         {
-            // Heroes appear in AllHeroList order, not _Des order; a listed name absent from the
-            // database is skipped silently.
-            if (_Des.Contains(SODataBase.Instance.AllHeroList[j].HeroID))
+            // Heroes appear in AllHeroList order, not _StarterHeroes order; a listed name absent
+            // from the database is skipped silently.
+            if (_StarterHeroes.Contains(SODataBase.Instance.AllHeroList[j].HeroID))
             {
 				_Heros.Add(new HeroData(SODataBase.Instance.AllHeroList[j]));
             }
@@ -262,7 +262,7 @@ public class GlobalFunc : MonoBehaviour
 
     internal GameObject CreateHero(HeroData hd, string url, Vector2 pos)
     {
-        var go = Kernal.ResourcesManager.GetInstance().LoadAsset(url, true, (Vector3)pos);
+        var go = Kernal.ResourcesManager.GetInstance().LoadAsset(url, true, pos);
         if (go.GetComponent<CtrlUnit>())
         {
             go.GetComponent<CtrlUnit>().InitProperties(hd);
@@ -324,9 +324,9 @@ public class GlobalFunc : MonoBehaviour
     /// <summary>
     /// The amount is added, so pass a negative value to spend; the save is written right away.
     /// </summary>
-    internal void ModifyCoin(int damage)
+    internal void ModifyCoin(int amount)
     {
-        CurPlayer.Coin += damage;
+        CurPlayer.Coin += amount;
         SaveGameDir();
     }
 

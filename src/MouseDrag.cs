@@ -11,10 +11,10 @@ public class MouseDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
     Canvas _Canvas;
 
-    public void SetInventory(EquipSlot uislot,EquipInventory _invent, Canvas c)
+    public void SetInventory(EquipSlot uislot,EquipInventory inventory, Canvas c)
     {
         _UISlot = uislot;
-        _Inventory = _invent;
+        _Inventory = inventory;
         _Canvas = c;
     }
 

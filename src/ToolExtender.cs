@@ -152,13 +152,13 @@ public static class ToolExtender
     public static void AddFloatText(CtrlUnit tar, string text)
     {
         // The "_Particles" pool must already be registered, or the dictionary lookup throws.
-        GameObject _UI = PoolManager.PoolsArray["_Particles"].BirthGameObject("CriStrike",
+        GameObject floatText = PoolManager.PoolsArray["_Particles"].BirthGameObject("CriStrike",
             tar.transform.position,
             Quaternion.identity);
 
-        _UI.GetComponent<TextMeshPro>().color = Color.red;
-        _UI.GetComponent<TextMeshPro>().text = text;
-        _UI.GetComponent<Animator>().SetTrigger("Up");
+        floatText.GetComponent<TextMeshPro>().color = Color.red;
+        floatText.GetComponent<TextMeshPro>().text = text;
+        floatText.GetComponent<Animator>().SetTrigger("Up");
     }
 
     /// <summary>
@@ -169,30 +169,30 @@ public static class ToolExtender
     /// <param name="c"></param>
     public static void AddFloatText(this CtrlUnit tar, string text, Color c, Vector3 offset)
     {
-        GameObject _UI = PoolManager.PoolsArray["_Particles"].BirthGameObject("CriStrike",
+        GameObject floatText = PoolManager.PoolsArray["_Particles"].BirthGameObject("CriStrike",
             tar.transform.position,
             Quaternion.identity);
         // The offset is added after spawning, so it is relative to the target's position.
-        _UI.GetComponent<TextMeshPro>().transform.position += offset;
-        _UI.GetComponent<TextMeshPro>().color = c;
-        _UI.GetComponent<TextMeshPro>().text = text;
-        _UI.GetComponent<Animator>().SetTrigger("Up");
+        floatText.GetComponent<TextMeshPro>().transform.position += offset;
+        floatText.GetComponent<TextMeshPro>().color = c;
+        floatText.GetComponent<TextMeshPro>().text = text;
+        floatText.GetComponent<Animator>().SetTrigger("Up");
     }
 
 
     public static void EarnMoney(CtrlUnit tar, CtrlUnit shooter, float dam)
     {
-        GameObject _UI = PoolManager.PoolsArray["_Items"].BirthGameObject("EarnMoney",
+        GameObject drop = PoolManager.PoolsArray["_Items"].BirthGameObject("EarnMoney",
             tar.transform.position,
             Quaternion.identity);
         // Without a shooter the drop still spawns, but TargetDamage and Owner are not set here.
-        if (_UI.GetComponent<ControlDrop>())
+        if (drop.GetComponent<ControlDrop>())
         {
             // A destroyed shooter also counts as false through Unity's object bool check.
             if (shooter)
             {
-                _UI.GetComponent<ControlDrop>().TargetDamage = dam;
-                _UI.GetComponent<ControlDrop>().Owner = shooter;
+                drop.GetComponent<ControlDrop>().TargetDamage = dam;
+                drop.GetComponent<ControlDrop>().Owner = shooter;
             }
         }
     }
@@ -200,16 +200,16 @@ public static class ToolExtender
 
     public static void SuckBlood(CtrlUnit tar, CtrlUnit shooter, float dam)
     {
-        GameObject _UI = PoolManager.PoolsArray["_Items"].BirthGameObject("SuckBlood",
+        GameObject drop = PoolManager.PoolsArray["_Items"].BirthGameObject("SuckBlood",
             tar.transform.position,
             Quaternion.identity);
         // Same rules as EarnMoney, but it spawns the "SuckBlood" item.
-        if (_UI.GetComponent<ControlDrop>())
+        if (drop.GetComponent<ControlDrop>())
         {
             if (shooter)
             {
-                _UI.GetComponent<ControlDrop>().TargetDamage = dam;
-                _UI.GetComponent<ControlDrop>().Owner = shooter;
+                drop.GetComponent<ControlDrop>().TargetDamage = dam;
+                drop.GetComponent<ControlDrop>().Owner = shooter;
             }
         }
     }
@@ -219,7 +219,7 @@ public static class ToolExtender
     /// Counts cards by their int value, so every type passed must cast to 0, 1 or 2, or the list
     /// index throws.
     /// </summary>
-    public static LiuZiSkillType CalMostPointCard(List<ControlPointCard.PointCardType> prvc)
+    public static LiuZiSkillType CalMostPointCard(List<ControlPointCard.PointCardType> cards)
     {
         var _PointColorCounts = new List<int>
         {
@@ -227,9 +227,9 @@ public static class ToolExtender
             0,
             0
         };
-        for (var _j = 0; _j < prvc.Count; _j++)
+        for (var _j = 0; _j < cards.Count; _j++)
         {
-            _PointColorCounts[(int)prvc[_j]]++;
+            _PointColorCounts[(int)cards[_j]]++;
         }
         // The order matters. Exact triples are checked first, then two-plus-one pairs, e.g. Blue,
         // Blue, Red gives counts [2,0,1] and returns BBR.

@@ -15,11 +15,11 @@ public class UI0Page : MonoBehaviour
         {
             _IsXiLuo = value;
             // Each toggle puts the marker back at its starting position.
-            Rou.transform.localPosition = _OriRouTrans;
+            Rou.transform.localPosition = _OriRouPos;
             Rou.parent.gameObject.SetActive(_IsXiLuo);
         }
     }
-    Vector3 _OriRouTrans;
+    Vector3 _OriRouPos;
     public Transform Rou;
     public static UI0Page Instance;
     public Button BackButton;
@@ -28,7 +28,7 @@ public class UI0Page : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        _OriRouTrans = Rou.transform.localPosition;
+        _OriRouPos = Rou.transform.localPosition;
 
     }
     // Start is called before the first frame update
@@ -45,7 +45,7 @@ public class UI0Page : MonoBehaviour
     {
         if (IsXiLuo)
         {
-            if (Rou.transform.localPosition.x <= _OriRouTrans.x)
+            if (Rou.transform.localPosition.x <= _OriRouPos.x)
             {
                 // Drifts right at 20 units per second until it reaches the starting x.
                 Rou.transform.localPosition += Vector3.right * Time.deltaTime * 20;
@@ -57,7 +57,7 @@ public class UI0Page : MonoBehaviour
     {
         // Pushes are accepted only while the marker is within 100 units left of its starting
         // position.
-        if (Rou.transform.localPosition.x >= _OriRouTrans.x - 100) 
+        if (Rou.transform.localPosition.x >= _OriRouPos.x - 100) 
         {
             Rou.transform.localPosition += push * Vector3.left * 10;
         }

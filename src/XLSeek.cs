@@ -13,7 +13,7 @@ public class XLSeek : Action
         _CurShooter = GetComponent<ControlShooter>();
         // The int overload excludes the maximum, so the stop range is a whole number from 2 to 5.
         _TargetRange = Random.Range(2, 6);
-        ChooseNearUnit();
+        ChooseRandomUnit();
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public class XLSeek : Action
     /// Heros and Enemies must both be non-empty. Each list is picked about half the time, with a
     /// random member of it.
     /// </summary>
-    private void ChooseNearUnit()
+    private void ChooseRandomUnit()
     {
         if (Random.Range(0, 1f) > 0.5f)
         {
