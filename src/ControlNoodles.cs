@@ -17,13 +17,13 @@ public class ControlNoodles : MonoBehaviour
 		// Start even while paused.
 		DOVirtual.DelayedCall(9f, delegate
 		{
-			Object.Destroy(base.transform.parent.gameObject);
+			Destroy(transform.parent.gameObject);
 		}, true);
 	}
 
 	private void Update()
 	{
-		rb.AddForce((CtrlGameManager.Instance.Heros[0].gameObject.transform.position - base.transform.position) * Time.deltaTime * 300f);
+		rb.AddForce((CtrlGameManager.Instance.Heros[0].gameObject.transform.position - transform.position) * Time.deltaTime * 300f);
 	}
 
 	private void OnTriggerEnter2D(Collider2D collision)

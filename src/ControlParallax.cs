@@ -14,32 +14,32 @@ public class ControlParallax : MonoBehaviour
 
 	private void Awake()
 	{
-		originv = base.transform.localPosition;
+		originv = transform.localPosition;
 		mcamera = Camera.main;
 	}
 
 	private void Start()
 	{
-		startposition = base.transform.position;
+		startposition = transform.position;
 		length = GetComponentInChildren<SpriteRenderer>().bounds.size;
 	}
 
 	private void Update()
 	{
 		// At parallax_value 1 the layer follows the camera; at 0 it stays put.
-		Vector3 vector = mcamera.transform.position * parallax_value;
-		Vector3 vector2 = mcamera.transform.position - vector;
+		Vector3 distance = mcamera.transform.position * parallax_value;
+		Vector3 relative = mcamera.transform.position - distance;
 		// Past two sprite widths from the anchor, shift the anchor to loop.
-		if (vector2.x > startposition.x + length.x * 2f)
+		if (relative.x > startposition.x + length.x * 2f)
 		{
 			startposition.x += length.x * 2f;
 		}
-		if (vector2.x < startposition.x - length.x * 2f)
+		if (relative.x < startposition.x - length.x * 2f)
 		{
 			startposition.x -= length.x * 2f;
 		}
-		vector.y = startposition.y;
-		vector.z = startposition.z;
-		base.transform.position = new Vector3(startposition.x + vector.x, vector.y, vector.z);
+		distance.y = startposition.y;
+		distance.z = startposition.z;
+		transform.position = new Vector3(startposition.x + distance.x, distance.y, distance.z);
 	}
 }

@@ -29,7 +29,7 @@ public class ControlSliper : MonoBehaviour
 	private void OnTriggerEnter2D(Collider2D collision)
 	{
 		_Target = collision.gameObject.GetComponent<CtrlUnit>();
-		if (!(Shooter == null) && !(_Target == null))
+		if (Shooter != null && _Target != null)
 		{
 			// Only a first hit on a unit tagged unlike the Shooter applies; IsActive then marks it
 			// ready to be caught.
@@ -41,19 +41,19 @@ public class ControlSliper : MonoBehaviour
 					ToolExtender.BirthRandomGift(Shooter, Shooter.transform.position, false);
 				}
 				// Each FuryLevel adds 10% of BaseDamage: base 10 at fury 3 deals 13.
-				_Target.GetDamage(Shooter.BaseDamage + (float)Shooter.FuryLevel * Shooter.BaseDamage * 0.1f, 1f);
+				_Target.GetDamage(Shooter.BaseDamage + Shooter.FuryLevel * Shooter.BaseDamage * 0.1f, 1f);
 				if (Shooter.XiXuePercent > 0f)
 				{
 					Shooter.Heal(Shooter.BaseDamage * Shooter.XiXuePercent * Shooter.CriFactor / 100f);
 				}
 				// Stun chance: 1% plus 0.1% per strength, capped at 25%.
-				if (Random.Range(0f, 100f) <= Mathf.Min(1f + (float)Shooter.CurHeroData.GetCurStr() * 0.1f, 25f))
+				if (Random.Range(0f, 100f) <= Mathf.Min(1f + Shooter.CurHeroData.GetCurStr() * 0.1f, 25f))
 				{
 					_Target.AddBuff(ControlBuff.BuffType.Stun, 1f, Quaternion.Euler(-60f, 0f, 0f), Vector3.one, new Vector3(1f, 9f, 0f));
 				}
 				if (Shooter.SEnhanced)
 				{
-					ToolExtender.SuckBlood(_Target, Shooter, (float)Shooter.CurHeroData.GetCurStr() * 0.5f);
+					ToolExtender.SuckBlood(_Target, Shooter, Shooter.CurHeroData.GetCurStr() * 0.5f);
 				}
 				GetComponent<SpriteRenderer>().color = Color.yellow;
 				IsActive = true;
@@ -61,7 +61,7 @@ public class ControlSliper : MonoBehaviour
 			if (IsActive && Shooter == _Target)
 			{
 				Shooter.FuryLevel++;
-				PoolManager.PoolsArray["_Items"].RecoverGameObject(base.gameObject);
+				PoolManager.PoolsArray["_Items"].RecoverGameObject(gameObject);
 			}
 		}
 	}
@@ -70,10 +70,10 @@ public class ControlSliper : MonoBehaviour
 	{
 		_Target = collision.gameObject.GetComponent<CtrlUnit>();
 		// Also catches when the Shooter already overlaps as the item turns active.
-		if (!(Shooter == null) && !(_Target == null) && IsActive && Shooter == _Target)
+		if (Shooter != null && _Target != null && IsActive && Shooter == _Target)
 		{
 			Shooter.FuryLevel++;
-			PoolManager.PoolsArray["_Items"].RecoverGameObject(base.gameObject);
+			PoolManager.PoolsArray["_Items"].RecoverGameObject(gameObject);
 		}
 	}
 
