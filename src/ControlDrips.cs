@@ -9,15 +9,14 @@ public class ControlDrips : MonoBehaviour
 {
     public ControlDummie _CurDummies;
 
-    private float dam;
     private void OnTriggerStay2D(Collider2D collision)
     {
         CtrlUnit ce = collision.GetComponent<CtrlUnit>();
         if (ce && !_CurDummies.Shooter.CompareTag(collision.gameObject.tag))
         {
             // 持续伤害
-            dam= _CurDummies.Shooter.BaseDamage * Time.deltaTime;
-            collision.GetComponent<CtrlUnit>().HP -= dam;
+            float dam = _CurDummies.Shooter.BaseDamage * Time.deltaTime;
+            ce.HP -= dam;
             _CurDummies.DamageGot += dam;
         }
     }

@@ -47,48 +47,42 @@ public class ControlHero : CtrlUnit
 
     void Movement()
     {
+        if (IsAttacking||IsStun)
+            return;
+
+        // During XiLuo the hero cannot move; only fresh Fire1 presses register as attacks.
+        if (IsXiLuo)
         {
-            if (IsAttacking||IsStun)
-                return;
-
-            // During XiLuo the hero cannot move; only fresh Fire1 presses register as attacks.
-            if (IsXiLuo)
+            if (Input.GetButtonDown("Fire1"))
             {
-                if (Input.GetButtonDown("Fire1"))
-                {
-                    AttackAction();
-                }
-                return;
+                AttackAction();
             }
+            return;
+        }
 
-            float horInput = 0f;
+        float horInput = CtrlGameManager.Instance.MJoystick.Horizontal;
 
-            horInput = CtrlGameManager.Instance.MJoystick.Horizontal;
-
-            float inp = horInput;
-
-            if (!IsAttacking && horInput != 0)
+        if (!IsAttacking && horInput != 0)
+        {
+            // A SmoothStep with t = 1 returns the target, so the horizontal speed snaps to it.
+            // LouTou halves the speed on top of the stat penalty.
+            rb.velocity = new Vector2(Mathf.SmoothStep(rb.velocity.x, horInput * (IsLouTou ? Speed / 2 : Speed), 1), rb.velocity.y);
+            animator.SetBool("Walking", true);
+        }
+        else
+        {
+            animator.SetBool("Walking", false);
+        }
+        if (horInput != 0)
+        {
+            if (horInput < 0)
             {
-                // A SmoothStep with t = 1 returns the target, so the horizontal speed snaps to it.
-                // LouTou halves the speed on top of the stat penalty.
-                rb.velocity = new Vector2(Mathf.SmoothStep(rb.velocity.x, horInput * (IsLouTou ? Speed / 2 : Speed), 1), rb.velocity.y);
-                animator.SetBool("Walking", true);
+                // Facing is flipped by a 180-degree Y rotation rather than by scale.
+                transform.eulerAngles = new Vector3(0, 180, 0);
             }
-            else
+            else if (horInput > 0)
             {
-                animator.SetBool("Walking", false);
-            }
-            if (inp != 0)
-            {
-                if (inp < 0)
-                {
-                    // Facing is flipped by a 180-degree Y rotation rather than by scale.
-                    transform.eulerAngles = new Vector3(0, 180, 0);
-                }
-                else if (inp > 0)
-                {
-                    transform.eulerAngles = new Vector3(0, 0, 0);
-                }
+                transform.eulerAngles = new Vector3(0, 0, 0);
             }
         }
     }

@@ -54,7 +54,7 @@ public class ControlMerch : MonoBehaviour
     {
         if (!IsBought && _CurXMB.IsOn)
         {
-            _YTar = _InitPos.y + 0.5f * Mathf.Sin(Time.time * 1);
+            _YTar = _InitPos.y + 0.5f * Mathf.Sin(Time.time);
             transform.position = new Vector3(transform.position.x, _YTar, 0);
         }
     }

@@ -15,9 +15,7 @@ public class ControlSpawn : MonoBehaviour
     /// </summary>
     public void BirthGift(CtrlUnit owner, Transform target)
     {
-        var _cb = PoolManager.PoolsArray["_Items"];
-        
-        var itemObj = _cb.BirthGameObject("LuosiGift",target.position,Quaternion.identity);
+        var itemObj = PoolManager.PoolsArray["_Items"].BirthGameObject("LuosiGift",target.position,Quaternion.identity);
 
         if (itemObj.GetComponent<ControlDrop>())
         {
@@ -32,9 +30,7 @@ public class ControlSpawn : MonoBehaviour
     public GameObject RandomGift(bool isRot = false, bool isRandom = false, int curIndex = -1)
     {
         int r = curIndex>=0? curIndex: Random.Range(0, ItemFunc.AvaSnack.Count);
-        var _cb = PoolManager.PoolsArray["_Items"];
-        
-        var itemObj = _cb.BirthGameObject(ItemFunc.AvaSnack[r].ToString(),transform.position,Quaternion.identity);
+        var itemObj = PoolManager.PoolsArray["_Items"].BirthGameObject(ItemFunc.AvaSnack[r].ToString(),transform.position,Quaternion.identity);
         if(itemObj.GetComponent<ControlGift>())
         {
             if (!isRot)

@@ -76,9 +76,7 @@ public class ControlXMB : MonoBehaviour
         IsOn = true;
         foreach (var b in MerchBirthPoint)
         {
-            var _cb = PoolManager.PoolsArray["_Merchs"];
-        
-            var cm= (_cb.BirthRandomObject(b.position,Quaternion.identity)).GetComponent<ControlMerch>();
+            var cm= PoolManager.PoolsArray["_Merchs"].BirthRandomObject(b.position,Quaternion.identity).GetComponent<ControlMerch>();
             CMList.Add(cm);
             cm._CurXMB = this;
         }

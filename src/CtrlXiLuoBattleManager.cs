@@ -77,8 +77,7 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
     IEnumerator InitIntents()
     {
         yield return new WaitForEndOfFrame();
-        int i = 0;
-        for (; i < Heros.Count; i++)
+        for (int i = 0; i < Heros.Count; i++)
         {
             // Only heroes that are ControlEnemy get an intent row in the UI.
             if (Heros[i] as ControlEnemy)
@@ -94,8 +93,7 @@ public class CtrlXiLuoBattleManager : CtrlGameManager
     //初始设置若干属性
     private void PostInitProperties()
     {
-        int i = 0;
-        for (; i < Enemies.Count; i++)
+        for (int i = 0; i < Enemies.Count; i++)
         {
             // Enemies[i] gets the equipment list of Heros[i]; enemies beyond the hero count keep
             // their own equipment.

@@ -81,8 +81,7 @@ public class SelectDungeon : MonoBehaviour
 
         for (int i = 0; i < plist.Count; i++)
         {
-            var cloneData = plist[i].Clone();
-            tlist.Add(cloneData);
+            tlist.Add(plist[i].Clone());
         }
         _CurAllHeroes = tlist;
         StartCoroutine(InitMaps());
@@ -184,8 +183,7 @@ public class SelectDungeon : MonoBehaviour
         {
             for (int i = 0; i < _CViews.Count; i++)
             {
-                GameObject g = _CViews[i].gameObject;
-                Destroy(g);
+                Destroy(_CViews[i].gameObject);
             }
             _CViews.Clear();
         }
