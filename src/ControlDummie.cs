@@ -28,7 +28,7 @@ public class ControlDummie : CtrlUnit
     {
         // Very large HP, so the dummy does not die during its lifetime.
         MaxHP = 1000000000;
-        HP = 1000000000;
+        HP = MaxHP;
     }
 
     public override void OnEnable()
