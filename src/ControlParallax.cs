@@ -38,8 +38,6 @@ public class ControlParallax : MonoBehaviour
 		{
 			startposition.x -= length.x * 2f;
 		}
-		distance.y = startposition.y;
-		distance.z = startposition.z;
-		transform.position = new Vector3(startposition.x + distance.x, distance.y, distance.z);
+		transform.position = new Vector3(startposition.x + distance.x, startposition.y, startposition.z);
 	}
 }
