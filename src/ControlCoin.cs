@@ -5,7 +5,6 @@ public class ControlCoin : MonoBehaviour
     int price = 1;
     private Rigidbody2D rb;
     private bool IsAct;
-    private Vector2 v;
     private void Awake()
     {
         rb = GetComponent<Rigidbody2D>();
@@ -15,7 +14,7 @@ public class ControlCoin : MonoBehaviour
     {
         // Integer Range excludes 15, so price is 5 to 14.
         price = UnityEngine.Random.Range(5, 15);
-        v = new Vector2(UnityEngine.Random.Range(-15f, 15f), 0);
+        Vector2 v = new Vector2(UnityEngine.Random.Range(-15f, 15f), 0);
         IsAct = false;
         rb.AddForce(v, ForceMode2D.Impulse);
     }
