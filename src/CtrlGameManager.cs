@@ -140,11 +140,11 @@ public class CtrlGameManager : MonoBehaviour
         EndUI.transform.SetAsLastSibling();
         if (EndUI._ResumeBtn)
         {
-            EndUI._ResumeBtn.gameObject.SetActive(!IsEndGame && EndUI._ResumeBtn);
+            EndUI._ResumeBtn.gameObject.SetActive(!IsEndGame);
         }
         if (EndUI._IntContent)
         {
-            EndUI._IntContent.gameObject.SetActive(!IsEndGame && EndUI._IntContent);
+            EndUI._IntContent.gameObject.SetActive(!IsEndGame);
         }
     }
 
